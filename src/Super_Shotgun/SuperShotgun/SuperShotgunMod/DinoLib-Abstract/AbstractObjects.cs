@@ -12,5 +12,5 @@ public class AbstractShotgun : DinoLib.AbstractGun {
 		if (realizedObject == null) realizedObject = new Shotgun(this, Room.realizedRoom.MiddleOfTile(pos.Tile), Vector2.zero);
 	}
 
-	public override string ToString() => this.SaveToString();
+	public override string ToString() => this.SaveToString(Ammo.ToString());
 }

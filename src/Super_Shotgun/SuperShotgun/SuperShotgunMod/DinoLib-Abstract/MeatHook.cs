@@ -275,6 +275,55 @@ public class MeatHook : CosmeticSprite {
             }
         }
 
+        public override void Update(bool eu) {
+            base.Update(eu);
+
+            if (meathook.slatedForDeletetion) {
+                Destroy();
+                return;
+            }
+
+            Vector2 start = shotgun.RealMeatHookfirePos;
+            Vector2 end = meathook.endPos;
+            Vector2[] lastPositions = new Vector2[segmentAmount];
+
+            for (int i = 0; i < segmentAmount; i++) {
+                lastPositions[i] = segments[i].pos;
+                segments[i].vel.y -= gravity;
+                segments[i].pos += segments[i].vel;
+            }
+
+            for (int n = 0; n < itterations; n++) {
+                segments[0].pos = start;
+                segments[segmentAmount - 1].pos = end;
+
+                for (int i = 1; i < segmentAmount; i++) {
+                    Vector2 delta = segments[i].pos - segments[i - 1].pos;
+                    Vector2 correction = delta.normalized * (delta.magnitude - segmentDst) * rigidity / 2;
+                    segments[i - 1].pos += correction;
+                    segments[i].pos -= correction;
+                }
+            }
+            segments[0].pos = start;
+            segments[segmentAmount - 1].pos = end;
+
+            for (int i = 0; i < segmentAmount; i++) {
+                segments[i].vel = segments[i].pos - lastPositions[i];
+            }
+
+            realRope.Update(start, end);
+
+            float stretch = realRope.totalLength - segmentDst * segmentAmount;
+            if (stretch > 0) {
+                Vector2 force = Custom.DirVec(end, start) * stretch * rigidity / 10;
+                meathook.Pull(force);
+
+                if (shotgun.grabbedBy.Count > 0) {
+                    shotgun.grabbedBy[0].grabber.mainBodyChunk.vel -= force;
+                }
+            }
+        }
+
         public override void InitiateSprites(RoomCamera.SpriteLeaser sLeaser, RoomCamera rCam) {
             sLeaser.sprites = new FSprite[1];
 

@@ -239,7 +239,7 @@ public class Shotgun : DinoLib.Gun {
 	public bool ShouldShoot {
 		get {
 			return grabbedBy.Count > 0 && grabbedBy[0].grabber is Player
-				&& (MouseAim ? Input.GetKey(KeyCode.Mouse0) : (grabbedBy[0].grabber as Player).input[0].thrw);
+				&& (MouseAimButton ? Input.GetKey(KeyCode.Mouse0) : (grabbedBy[0].grabber as Player).input[0].thrw);
 		}
 	}
 
@@ -270,6 +270,7 @@ public class Shotgun : DinoLib.Gun {
     public override void Shoot() {
         if (Counter < 1 && Abstr.Ammo > 0) {
             Abstr.Ammo -= 1;
+            lastShotTime = 0;
 
             room.PlaySound(SoundID.Bomb_Explode, firstChunk);
             room.AddObject(new Explosion.ExplosionLight(firePos, 160, 0.7f, 3, Color.white));
