@@ -96,10 +96,11 @@ public class Host {
 		obj.RealizeInRoom();
 		PhysicalObject realized = room.abstractRoom.entities.Last().realizedObject;
 		Scavenger scavenger = new(new AbstractCreature(game.world, pos, game.GetNewID()), game.world);
-		string said = $"{realized.GetType().Name}{(realized is Shotgun gun ? " ammo " + gun.Abstr.Ammo : "")}: throwable {player.IsObjectThrowable(realized)}, grab {player.Grabability(realized)}, "
+		Player.ObjectGrabability grab = player.Grabability(realized);
+		string said = $"{realized.GetType().Name}{(realized is Shotgun gun ? " ammo " + gun.Abstr.Ammo : "")}: throwable {player.IsObjectThrowable(realized)}, grab {grab}, "
 			+ $"scavenger scores collect {scavenger.CollectScore(realized, false)} pickup {scavenger.WeaponScore(realized, true)} use {scavenger.WeaponScore(realized, false)}";
 		int hand = Array.IndexOf(player.grasps, null);
-		if (player.Grabability(realized) == Player.ObjectGrabability.CantGrab || hand < 0) return said + "; can't be grabbed now, left in the room";
+		if (grab == Player.ObjectGrabability.CantGrab || hand < 0) return said + "; can't be grabbed now, left in the room";
 		player.Grab(realized, hand);
 		return said + "; in hand " + hand;
 	}
