@@ -65,6 +65,7 @@ public class AbstractRoom {
 	public Room realizedRoom;
 	public List<AbstractPhysicalObject> entities = new();
 	public void AddEntity(AbstractPhysicalObject ent) => entities.Add(ent);
+	public void RemoveEntity(AbstractPhysicalObject ent) => entities.Remove(ent);
 }
 
 public struct WorldCoordinate {

@@ -51,6 +51,7 @@ namespace Super_Shotgun
             {
                 AbstractShotgun meathook = new AbstractShotgun(self.world, self.pos, self.ID);
                 meathook.Ammo = 5;
+                self.Room.RemoveEntity(self);
                 self.Room.AddEntity(meathook);
                 meathook.RealizeInRoom();
             }

@@ -32,6 +32,11 @@ public class MeatHookTests : GameTest {
 		host.creature.mainBodyChunk.pos.y += 40f;
 		host.Run("");
 		Assert.Equal(offset.y, (gun.hook.pos - host.creature.mainBodyChunk.pos).y, 3);
+		gun = Start();
+		host.Run("x=1 key=C");
+		host.player.grasps[0] = null;
+		gun.grabbedBy.Clear();
+		Assert.EndsWith(" King_Vulture_Tusk_Impale_Creature", host.Run(""));
 	}
 
 	[Fact]

@@ -71,6 +71,7 @@ public class ModTests : GameTest {
 		host.Run("start");
 		Assert.StartsWith("Shotgun ammo 5: ", host.Run("give shotgun"));
 		Assert.IsType<AbstractShotgun>(host.player.grasps[0].grabbed.abstractPhysicalObject);
+		Assert.Single(host.room.abstractRoom.entities, e => e.type.value == "SuperShotgun");
 	}
 
 	[Theory]

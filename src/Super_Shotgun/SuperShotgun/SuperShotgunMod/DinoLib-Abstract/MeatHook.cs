@@ -143,7 +143,7 @@ public class MeatHook : CosmeticSprite {
 					SharedPhysics.CollisionResult projectileTrace = SharedPhysics.TraceProjectileAgainstBodyChunks(null, room, lastPos, ref pos, 3f, 1, shotgun, true);
 
 					if (projectileTrace.hitSomething && projectileTrace.obj is Creature creature) {
-						Player player = shotgun.grabbedBy[0].grabber as Player;
+						Player player = shotgun.grabbedBy.Count > 0 ? shotgun.grabbedBy[0].grabber as Player : null;
 
 						if (player != null) {
 							creature.SetKillTag(player.abstractCreature);
@@ -195,7 +195,7 @@ public class MeatHook : CosmeticSprite {
 
 			float shotgundeg = Custom.VecToDeg(shotgunPos);
 
-			Vector2 torque = Custom.DegToVec(shotgundeg) * Mathf.Sin(shotgundeg - forcedeg) * force.magnitude;
+			Vector2 torque = Custom.DegToVec(shotgundeg) * Mathf.Sin((shotgundeg - forcedeg) * Mathf.Deg2Rad) * force.magnitude;
 			if (impaledInChunk.rotationChunk != null) {
 				
 				impaledInChunk.rotationChunk.vel += torque / shotgunPos.magnitude / impaledInChunk.rotationChunk.owner.TotalMass / 2;
@@ -213,7 +213,7 @@ public class MeatHook : CosmeticSprite {
 			impaledInChunk.pos += force / impaledInChunk.mass / 2;
 		}
 		else if (impaledInAppendage != null) {
-			((impaledInAppendage.appendage.owner as PhysicalObject.IHaveAppendages)).ApplyForceOnAppendage(impaledInAppendage, -force / impaledInAppendage.appendage.owner.TotalMass);
+			((impaledInAppendage.appendage.owner as PhysicalObject.IHaveAppendages)).ApplyForceOnAppendage(impaledInAppendage, force / impaledInAppendage.appendage.owner.TotalMass);
 		}
 		else if (!impaled || failedLaunch) {
 			float forcedeg = Custom.VecToDeg(force);
@@ -222,7 +222,7 @@ public class MeatHook : CosmeticSprite {
 
 			float shotgundeg = Custom.VecToDeg(shotgunPos);
 
-			float torque = Mathf.Sin(shotgundeg - forcedeg) * force.magnitude;
+			float torque = Mathf.Sin((shotgundeg - forcedeg) * Mathf.Deg2Rad) * force.magnitude;
 			if (vel.magnitude < 30) {
 				vel += force / 2;
 			}
