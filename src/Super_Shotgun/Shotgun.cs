@@ -199,17 +199,17 @@ public class Shotgun : DinoLib.Gun {
 
 			if (input.pckp) {
 				if (Counter < 1 && input.y == 0) {
-					bool brb = false;
+					bool hasBomb = false;
 					ScavengerBomb bomb = null;
 
 					for (int i = 0; i < player.grasps.Length; i++) {
 						if (player.grasps[i] != null && player.grasps[i].grabbed is ScavengerBomb) {
 							reloadCounter++;
-							brb = true;
+							hasBomb = true;
 							bomb = player.grasps[i].grabbed as ScavengerBomb;
 						}
 					}
-					if (!brb) {
+					if (!hasBomb) {
 						reloadCounter = 0;
 					}
 

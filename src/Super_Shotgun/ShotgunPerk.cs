@@ -19,8 +19,8 @@ namespace Super_Shotgun
         public override AbstractObjectType StartItem => AbstractObjectType.ScavengerBomb;
         public override void OnStart(Room room, WorldCoordinate position)
         {
-            AbstractShotgun meatHook = new AbstractShotgun(room.world, position, room.game.GetNewID());
-            room.abstractRoom.AddEntity(meatHook);
+            AbstractShotgun shotgun = new AbstractShotgun(room.world, position, room.game.GetNewID());
+            room.abstractRoom.AddEntity(shotgun);
         }
     }
 }

@@ -49,11 +49,11 @@ namespace Super_Shotgun
             orig(self);
             if (self.realizedObject == null && self.type == ShotgunFisob.SuperShotgun && !(self is AbstractShotgun))
             {
-                AbstractShotgun meathook = new AbstractShotgun(self.world, self.pos, self.ID);
-                meathook.Ammo = 5;
+                AbstractShotgun shotgun = new AbstractShotgun(self.world, self.pos, self.ID);
+                shotgun.Ammo = 5;
                 self.Room.RemoveEntity(self);
-                self.Room.AddEntity(meathook);
-                meathook.RealizeInRoom();
+                self.Room.AddEntity(shotgun);
+                shotgun.RealizeInRoom();
             }
         }
         private void ModsInitHook(On.RainWorld.orig_OnModsInit orig, RainWorld self)
