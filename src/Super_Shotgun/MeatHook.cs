@@ -213,7 +213,7 @@ public class MeatHook : CosmeticSprite {
 			impaledInChunk.pos += force / impaledInChunk.mass / 2;
 		}
 		else if (impaledInAppendage != null) {
-			((impaledInAppendage.appendage.owner as PhysicalObject.IHaveAppendages)).ApplyForceOnAppendage(impaledInAppendage, force / impaledInAppendage.appendage.owner.TotalMass);
+			(impaledInAppendage.appendage.owner as PhysicalObject.IHaveAppendages).ApplyForceOnAppendage(impaledInAppendage, force / impaledInAppendage.appendage.owner.TotalMass);
 		}
 		else if (!impaled || failedLaunch) {
 			float forcedeg = Custom.VecToDeg(force);

@@ -25,9 +25,9 @@ namespace Super_Shotgun
         public ShotgunRemixMenu()
         {
             ShotgunRandom = this.config.Bind("IsShotgunRandom", false);
-            ShotgunSpread = this.config.Bind("ShotgunSpread", (float)7);
-            ShotgunKnockback = this.config.Bind("ShotgunKnockback", (float)30);
-            PelletNum = this.config.Bind("ShotgunPelletNumber", (int)30);
+            ShotgunSpread = this.config.Bind("ShotgunSpread", 7f);
+            ShotgunKnockback = this.config.Bind("ShotgunKnockback", 30f);
+            PelletNum = this.config.Bind("ShotgunPelletNumber", 30);
             ShotgunDamage = this.config.Bind("ShotgunDamage", 0.2f);
             ShotgunTinitus = this.config.Bind("ShotgunTinitus", true);
             ShotgunReload = this.config.Bind("ShotgunReload", 50);
